@@ -95,11 +95,11 @@ public class Input_NG : MonoBehaviour
             {
                 case 0:
 
-                    if (Input.GetKey(kb_LeftAbility))
+                    if (Input.GetKeyDown(kb_LeftAbility))
                     {
                         leftAbilityDownTime[i] = Time.time;
                     }
-                    if (Input.GetKey(kb_RightAbility))
+                    if (Input.GetKeyDown(kb_RightAbility))
                     {
                         rightAbilityDownTime[i] = Time.time;
                     }

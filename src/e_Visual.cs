@@ -3,8 +3,9 @@ using UnityEngine;
 public class e_Visual : e_Base
 {
     [SerializeField] private float rotLerpSpeed = 0.2f;
-    protected virtual void Update()
+    protected override void Update()
     {
+        base.Update();
         PositionHandler();
     }
 

@@ -60,7 +60,7 @@ public class p_Being : LivingBeing
 
         switch (effetType)
         {
-            case CollectableBase.CollectableEffect.AddHealth:
+            case CollectableBase.CollectableEffect.Life:
                 AddHealth(collectable.Value,new HitSource(HitSource.HitSourceType.Collectable,collectable,null));
                 break;
             
