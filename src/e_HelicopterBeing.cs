@@ -30,8 +30,7 @@ public class e_HelicopterBeing : e_VehicleBeing
 		// Stored for the delayed death, which cannot take parameters from here.
 		this.source = source;
 		StartCoroutine(WaitForExplode());
-		// Loot is not dropped here, unlike the generic enemy death.
-		EnemySpawnManager.curEnemyCount--;
+		// Loot and the enemy count wait for the final death, which runs the generic enemy death.
 
 	}
 	protected IEnumerator WaitForExplode()

@@ -207,7 +207,7 @@ namespace UnityEngine.AI
             Vector3 dir = to / distance;
             transform.rotation = Quaternion.RotateTowards(transform.rotation, Quaternion.LookRotation(dir), angularSpeed * dt);
             currentVelocity = dir * speed;
-            transform.position += dir * Math.Min(speed * dt, distance - stoppingDistance);
+            transform.position += dir * Math.Min(speed * dt, distance);
         }
     }
 }

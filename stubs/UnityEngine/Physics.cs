@@ -1,8 +1,8 @@
 // Stand-in for Unity's engine: a plain physics stand-in, no real solver. Colliders are spheres,
 // upright capsules, axis-aligned boxes (a MeshCollider is a unit box scaled by its transform).
 // Rigidbodies fall, move by their velocity (swept when fast), turn by their angular velocity and are
-// pushed out of solid colliders, losing the velocity into the surface. No friction, bounciness,
-// mass response, joints or layer collision matrix.
+// pushed out of solid colliders, losing the velocity into the surface and some sliding speed to
+// friction. No bounciness, mass response, joints or layer collision matrix.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -307,7 +307,13 @@ namespace UnityEngine
                     if (trigger || !push || depth <= 0) continue;
                     body.transform.position += normal * depth;
                     float into = Vector3.Dot(body.velocity, normal);
-                    if (into < 0) body.velocity -= normal * into;
+                    if (into >= 0) continue;
+                    // The speed stopped by the surface, times the friction, comes off the sliding speed.
+                    body.velocity -= normal * into;
+                    Vector3 slide = body.velocity - normal * Vector3.Dot(body.velocity, normal);
+                    float friction = (c.material.dynamicFriction + other.material.dynamicFriction) * 0.5f;
+                    body.velocity -= slide.normalized * Math.Min(slide.magnitude, -into * friction);
+                    body.angularVelocity *= 1 - Math.Min(1, friction);
                 }
         }
 
