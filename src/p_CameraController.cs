@@ -10,7 +10,7 @@ public class p_CameraController : p_Base
     [SerializeField] CameraShakeParameters hitFeedback,killFeedback,dashFeedback,dashKillFeedback;
 
     Vector3 eulerRot = Vector3.zero;
-    Quaternion shakeOffset,feedbackShakeOffset ; 
+    Quaternion shakeOffset = Quaternion.identity,feedbackShakeOffset = Quaternion.identity;
     Coroutine shakeCoroutine,feedbackShakeCoroutine;
 
     protected void Update()
