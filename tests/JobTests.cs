@@ -458,6 +458,8 @@ public class JobTests
             Play.Do("1");
         Assert.InRange(frames, 1, 150);
         Assert.True(heli.Body.position.y < 1);
+        Play.Do("180");
+        Assert.Equal(3, Play.All<e_Being>().Count(e => !e.IsDead));
     }
 
     [Fact]
