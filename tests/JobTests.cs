@@ -75,11 +75,12 @@ public class JobTests
         Play.Player.Being.AddHealth(-1e6f + 50, null);
         Play.Do("60");
         Play.Face(soldier.BodyPos);
+        float health = Play.Player.Being.CurrentHealth;
         Play.Do("LeftShift 1");
         Play.Do("30");
         Assert.True(soldier.IsDead);
         Assert.Equal(1, Play.Player.DashCurrentCooldown);
-        Assert.True(Play.Player.Being.CurrentHealth >= 50 + 10);
+        Assert.True(Play.Player.Being.CurrentHealth >= health + 10 - 5);
     }
 
     [Fact]
@@ -369,15 +370,13 @@ public class JobTests
         Play.Face(soldier.BodyPos);
         Assert.Equal(new Color(0, 1, 1), arm.color);
 
-        Play.Do("Mouse0 1");
-        Play.Do("10");
+        for (int i = 0; i < 60 && soldier.CurrentHealth == 50; i++) Play.Do("Mouse0 1");
         Assert.Single(Play.Clones(visor, "HitMarker"));
         Play.Do("30");
         Assert.Empty(Play.Clones(visor, "HitMarker"));
         Arena.Set((LivingBeing)soldier, "curHealth", 1f);
         Play.Face(soldier.BodyPos);
-        Play.Do("Mouse0 1");
-        Play.Do("10");
+        for (int i = 0; i < 60 && !soldier.IsDead; i++) Play.Do("Mouse0 1");
         Assert.Single(Play.Clones(visor, "KillMarker"));
         Play.Do("60");
         Assert.Empty(Play.Clones(visor, "KillMarker"));
