@@ -109,10 +109,7 @@ public class JobTests
         Play.Do("Mouse0 60");
         Assert.Equal(5, Play.Clones(Game_Manager.ProjectileHolder, "Corn").Length);
 
-        Play.Start(1, tough: true);
-        e_Being soldier = Play.Await<e_Being>();
-        Play.Do("240");
-        Play.Face(soldier.BodyPos);
+        e_Being soldier = Play.SoldierInRange();
         float tension = Play.Player.CurrentTension;
         Play.Do("Mouse0 1");
         while (soldier.CurrentHealth == 50) Play.Do("1");
@@ -134,10 +131,7 @@ public class JobTests
     [Fact]
     public void Job06_LaserCostsTensionBurnsEnemiesStopsAtWallAndFades()
     {
-        Play.Start(1, tough: true);
-        e_Being soldier = Play.Await<e_Being>();
-        Play.Do("240");
-        Play.Face(soldier.BodyPos);
+        e_Being soldier = Play.SoldierInRange();
         Play.Do("E 10");
         Assert.Equal(p_CombatManager.e.Normal, Play.Player.CombatState);
 
@@ -163,9 +157,7 @@ public class JobTests
     [Fact]
     public void Job07_ChargedExplosionDrainsTensionAndHitsEachEnemyOnce()
     {
-        Play.Start(1, tough: true);
-        e_Being soldier = Play.Await<e_Being>();
-        Play.Do("240");
+        e_Being soldier = Play.SoldierInRange(false);
         Play.Player.Body.position = soldier.LinkedBase.Body.position + -Vector3.forward * 2.5f;
         Play.Combat.AddTension(100);
         Play.Do("Q 30");
@@ -355,9 +347,7 @@ public class JobTests
     [Fact]
     public void Job16_CrosshairColoursAndHitAndKillMarkers()
     {
-        Play.Start(1, tough: true);
-        e_Being soldier = Play.Await<e_Being>();
-        Play.Do("240");
+        e_Being soldier = Play.SoldierInRange(false);
         Transform visor = Play.Player.GetComponentInChildren<UI_Visor>().transform;
         UnityEngine.UI.Image arm = visor.Find("Up").GetComponent<UnityEngine.UI.Image>();
         Assert.Equal(Color.white, arm.color);

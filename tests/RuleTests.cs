@@ -96,10 +96,7 @@ public class RuleTests
     [Fact]
     public void Tension_ShootingReturnsToNormalCastingBlocksShootingAndRegenKillScaledByAbility()
     {
-        Play.Start(1, tough: true);
-        e_Being soldier = Play.Await<e_Being>();
-        Play.Do("240");
-        Play.Face(soldier.BodyPos);
+        e_Being soldier = Play.SoldierInRange();
         Play.Do("Mouse0 1");
         Assert.Equal(p_CombatManager.e.Shooting, Play.Player.CombatState);
         Play.Do("10");
