@@ -46,7 +46,7 @@ namespace UnityEngine
             Time.deltaTime = deltaTime * Time.timeScale;
 
             Broadcast("Update");
-            foreach (NavMeshAgent agent in objects.Where(g => g.activeInHierarchy).SelectMany(g => g.components).OfType<NavMeshAgent>().Where(a => a.enabled).ToArray())
+            foreach (NavMeshAgent agent in ActiveComponents().OfType<NavMeshAgent>().Where(a => a.enabled).ToArray())
                 agent.Move();
             Resume(c => !c.endOfFrame && (c.until > 0 ? time >= c.until : c.frame < frame));
             Broadcast("LateUpdate");
@@ -60,8 +60,11 @@ namespace UnityEngine
             SceneManager.LoadPending();
         }
 
+        /// <summary>The components of every object active in the hierarchy, in creation order.</summary>
+        internal static IEnumerable<Component> ActiveComponents() => objects.Where(g => g.activeInHierarchy).SelectMany(g => g.components);
+
         static IEnumerable<MonoBehaviour> Behaviours() =>
-            objects.Where(g => g.activeInHierarchy).SelectMany(g => g.components).OfType<MonoBehaviour>().Where(b => b.awoken && b.enabled && !b.destroyed);
+            ActiveComponents().OfType<MonoBehaviour>().Where(b => b.awoken && b.enabled && !b.destroyed);
 
         static void Broadcast(string message)
         {

@@ -34,7 +34,7 @@ namespace UnityEngine
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object => Engine.Instantiate(original, parent, true, position, rotation);
 
         public static T[] FindObjectsOfType<T>() where T : Object =>
-            Engine.objects.Where(g => g.activeInHierarchy).SelectMany(g => g.components).OfType<T>().ToArray();
+            Engine.ActiveComponents().OfType<T>().ToArray();
     }
 
     public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }

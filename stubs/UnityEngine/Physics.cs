@@ -201,8 +201,8 @@ namespace UnityEngine
         public static readonly Vector3 gravity = new Vector3(0, -9.81f, 0);
         static HashSet<(Collider, Collider, bool)> contacts = new HashSet<(Collider, Collider, bool)>();
 
-        static IEnumerable<Collider> Colliders(int mask) => Engine.objects.Where(g => g.activeInHierarchy && (mask & 1 << g.layer) != 0)
-            .SelectMany(g => g.components).OfType<Collider>().Where(c => c.enabled && !c.destroyed);
+        static IEnumerable<Collider> Colliders(int mask) =>
+            Engine.ActiveComponents().OfType<Collider>().Where(c => (mask & 1 << c.gameObject.layer) != 0 && c.enabled && !c.destroyed);
 
         public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask) =>
             Overlap(new Shape { a = position, r = radius }, layerMask);
@@ -269,7 +269,7 @@ namespace UnityEngine
         {
             Collider[] all = Colliders(~0).ToArray();
             var now = new HashSet<(Collider, Collider, bool)>();
-            foreach (Rigidbody body in Engine.objects.Where(g => g.activeInHierarchy).SelectMany(g => g.components).OfType<Rigidbody>().ToArray())
+            foreach (Rigidbody body in Engine.ActiveComponents().OfType<Rigidbody>().ToArray())
             {
                 Collider[] own = all.Where(c => c.attachedRigidbody == body).ToArray();
                 if (body.isKinematic) { Touch(body, own, all, now, false); continue; }
