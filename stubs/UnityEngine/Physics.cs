@@ -268,11 +268,14 @@ namespace UnityEngine
         internal static void Step(float dt)
         {
             Collider[] all = Colliders(~0).ToArray();
+            // Each collider's body, found once a step rather than once a pair and substep.
+            Dictionary<Collider, Rigidbody> bodyOf = all.ToDictionary(c => c, c => c.attachedRigidbody);
             var now = new HashSet<(Collider, Collider, bool)>();
             foreach (Rigidbody body in Engine.ActiveComponents().OfType<Rigidbody>().ToArray())
             {
-                Collider[] own = all.Where(c => c.attachedRigidbody == body).ToArray();
-                if (body.isKinematic) { Touch(body, own, all, now, false); continue; }
+                Collider[] own = all.Where(c => bodyOf[c] == body).ToArray();
+                Collider[] others = all.Where(c => bodyOf[c] != body).ToArray();
+                if (body.isKinematic) { Touch(body, own, others, now, false); continue; }
                 if (body.useGravity) body.velocity += gravity * dt;
                 Vector3 move = body.velocity * dt;
                 float size = own.Length == 0 ? 0.5f : own.Min(c => { Shape s = c.Shape; return Math.Max(s.r, s.kind == 2 ? (s.b - s.a).magnitude * 0.25f : 0); });
@@ -280,7 +283,7 @@ namespace UnityEngine
                 for (int i = 0; i < steps; i++)
                 {
                     body.transform.position += body.velocity * (dt / steps);
-                    Touch(body, own, all, now, true);
+                    Touch(body, own, others, now, true);
                 }
                 Vector3 w = body.angularVelocity;
                 RigidbodyConstraints k = body.constraints;
@@ -295,12 +298,11 @@ namespace UnityEngine
             contacts = now;
         }
 
-        static void Touch(Rigidbody body, Collider[] own, Collider[] all, HashSet<(Collider, Collider, bool)> now, bool push)
+        static void Touch(Rigidbody body, Collider[] own, Collider[] others, HashSet<(Collider, Collider, bool)> now, bool push)
         {
             foreach (Collider c in own)
-                foreach (Collider other in all)
+                foreach (Collider other in others)
                 {
-                    if (!c.enabled || !other.enabled || own.Contains(other) || other.attachedRigidbody == body) continue;
                     if (!Shape.Contact(c.Shape, other.Shape, out Vector3 normal, out float depth)) continue;
                     bool trigger = c.isTrigger || other.isTrigger;
                     now.Add(c.id < other.id ? (c, other, trigger) : (other, c, trigger));
