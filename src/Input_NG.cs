@@ -39,10 +39,10 @@ public class Input_NG : MonoBehaviour
 
 	void Start () 
     {
-        lastLeftTriggerInput = new bool[] { true, true, true, true, true, true, true, true };
-        leftTriggerInput = new bool[] { true, true, true, true, true, true, true, true };
-        lastRightTriggerInput = new bool[] { true, true, true, true, true, true, true, true };
-        rightTriggerInput = new bool[] { true, true, true, true, true, true, true, true };
+        lastLeftTriggerInput = new bool[] { false, false, false, false, false, false, false, false };
+        leftTriggerInput = new bool[] { false, false, false, false, false, false, false, false };
+        lastRightTriggerInput = new bool[] { false, false, false, false, false, false, false, false };
+        rightTriggerInput = new bool[] { false, false, false, false, false, false, false, false };
         lastHPadInput = new bool?[8];
         hPadInput = new bool?[8];
         lastVPadInput = new bool?[8];

@@ -27,10 +27,10 @@ public class LivingBeing : MonoBehaviour
 
     protected virtual void Update()
     {
-        // Anything below y = -10 counts as fallen off the map and dies with a Fell source that has
-        // no attacker.
+        // Anything below y = -10 counts as fallen off the map and loses all its health with a Fell
+        // source that has no attacker.
         if(LinkedBase.Body.position.y < -10)
-            Death(new HitSource(HitSource.HitSourceType.Fell,null,null));
+            AddHealth(-curHealth,new HitSource(HitSource.HitSourceType.Fell,null,null));
     }
 
     public virtual void TakeHit(LivingBeing attacker,HitSource source,float damages)

@@ -41,7 +41,7 @@ public class e_HumanoidIA : e_GroundedIA
 	protected void ShootHandler()
 	{
 		//Tant que la cible de l'ennemi soldat est à porté de champ de tir, il tire à une cadence fixe
-		if (!IsDistant && Time.time > lastShootTime + 1 / shootCadency)
+		if (!IsDead && !IsDistant && Time.time > lastShootTime + 1 / shootCadency)
 		{
 			Shoot();
 		}

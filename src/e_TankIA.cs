@@ -90,7 +90,7 @@ public class e_TankIA : e_GroundedIA
 	}
 	protected void ShootHandler() //Tant que la cible du Tank est à porté de champ de tir,le canon du Tank n'a pas besoin d'ajuster sa rotation, et le Tank n'est pas en cooldown de tir, le Tank tire en direction du joueur
 	{
-		if (!IsDistant && 
+		if (!IsDead && !IsDistant && 
 			Time.time > lastShootTime + 1 / shootCadency && 
 			Quaternion.Angle(CanonPivot.rotation,CanonToTarget) <= shootRotThreshold)
 		{

@@ -124,7 +124,7 @@ public class p_CombatManager : p_Base
 
                 corn.GetComponent<prjc_Base>().SetStats(Being,c_Damages,c_KnockbackForce);
                 // Shooting holds the Shooting state for c_ShootDuration; each shot starts another
-                // return timer, so the first to finish sets Normal.
+                // return timer, so the first to finish sets Normal unless a cast has begun.
                 curCombatState = e.Shooting;
 
                 StartCoroutine(ReturnToNormalState(c_ShootDuration));
@@ -161,7 +161,8 @@ public class p_CombatManager : p_Base
     IEnumerator ReturnToNormalState(float time)
     {
         yield return new WaitForSeconds(time);
-        curCombatState = p_CombatManager.e.Normal;
+        if(curCombatState == p_CombatManager.e.Shooting)
+            curCombatState = p_CombatManager.e.Normal;
     }
 
     void CastAbility(aa_Base ability)
@@ -214,7 +215,6 @@ public class p_CombatManager : p_Base
                     being.TakeHit(Being,source,d_Damages,(being.LinkedBase.Body.position - Body.position).normalized,d_KnockbackForce);
                     AddTension(d_TensionOnHit);
                     Instantiate(d_ImpactModel,DashCollPos,Quaternion.LookRotation(DashColl.transform.position - Body.position),Game_Manager.FxHolder);
-                    SendMessage("OnDashHitSuccessful",source);
                 }
 
             }

@@ -349,8 +349,11 @@ public class p_MovementController : p_Base
             yield return null;
         }
 
-        // When the dash ends, the speed is cut to the air maximum while keeping the direction.
+        // When the dash ends, the speed is cut to the air maximum while keeping the direction,
+        // and a lock ends with it.
         R.velocity = R.velocity.normalized * a_MaxSpeed;
+        dashLocked = false;
+        enemyLocked = null;
     }
     public void StopDash(bool resetCooldown = false)
     {

@@ -77,10 +77,23 @@ public class JobTests
         Play.Face(soldier.BodyPos);
         float health = Play.Player.Being.CurrentHealth;
         Play.Do("LeftShift 1");
-        Play.Do("30");
-        Assert.True(soldier.IsDead);
+        for (int i = 0; i < 30 && !soldier.IsDead; i++) Play.Do("1");
+        Assert.Equal(health + 10, Play.Player.Being.CurrentHealth, 3);
         Assert.Equal(1, Play.Player.DashCurrentCooldown);
-        Assert.True(Play.Player.Being.CurrentHealth >= health + 10 - 5);
+
+        Play.Do("240");
+        e_Being tank = Play.Find<e_Being>();
+        Play.Face(tank.BodyPos);
+        Play.Do("W 60");
+        Play.Face(tank.BodyPos);
+        Play.Do("LeftShift 1");
+        Assert.True(Play.Player.DashLocked);
+        Play.Hit(tank, 1000);
+        Play.Do("150");
+        Assert.False(Play.Player.DashLocked);
+        Play.Face(2 * Play.Player.Body.position - tank.BodyPos);
+        Play.Do("LeftShift 1");
+        Assert.True(Play.Player.IsDashing);
     }
 
     [Fact]
@@ -220,6 +233,11 @@ public class JobTests
         Assert.True(soldier.NavMesh.enabled);
         Assert.Null(soldier.Body.GetComponent<Rigidbody>());
         Assert.InRange(soldier.Body.position.y, 0, 0.2f);
+
+        Play.Hit(soldier.EnemyBeing, 1000);
+        float shot = Play.Get<float>(soldier, "lastShootTime");
+        Play.Do("110");
+        Assert.Equal(shot, Play.Get<float>(soldier, "lastShootTime"));
     }
 
     [Fact]
@@ -239,8 +257,11 @@ public class JobTests
         Assert.InRange(tank.CanonBody.localPosition.z, rest.z - recoil + 0.15f, rest.z);
 
         Play.Hit(tank.EnemyBeing, 1000);
+        float shot = Play.Get<float>(tank, "lastShootTime");
         Play.Do("1");
         Assert.Single(Play.Clones(Game_Manager.FxHolder, "ExplosionFx"));
+        Play.Do("110");
+        Assert.Equal(shot, Play.Get<float>(tank, "lastShootTime"));
     }
 
     [Fact]
@@ -336,10 +357,10 @@ public class JobTests
 
         Play.Start(0, "Wireless Controller");
         p_Being[] players = Play.All<p_Being>();
-        players[0].AddHealth(-100, null);
+        players[0].LinkedBase.Body.position = Vector3.down * 11;
         Play.Do("2");
         Assert.True(players[0] && players[0].IsDead);
-        players[1].AddHealth(-100, null);
+        players[1].LinkedBase.Body.position = Vector3.down * 11;
         Play.Do("2");
         Assert.False(players[1]);
     }

@@ -103,8 +103,9 @@ public class RuleTests
         Assert.Equal(p_CombatManager.e.Normal, Play.Player.CombatState);
 
         Play.Combat.AddTension(100);
-        Play.Do("E 10");
+        Play.Do("Mouse0 E 10");
         Assert.Equal(p_CombatManager.e.Casting, Play.Player.CombatState);
+        Assert.Equal(70, Play.Player.CurrentTension, 1);
         Arena.Set((LivingBeing)soldier, "curHealth", 1f);
         float tension = Play.Player.CurrentTension;
         int corn = Play.Clones(Game_Manager.ProjectileHolder, "Corn").Length;
@@ -119,7 +120,8 @@ public class RuleTests
     {
         Play.Start(0, "Controller (XBOX 360 For Windows)");
         p_MovementController pad = Play.All<p_MovementController>()[1];
-        Play.Do("30");
+        Play.Do("10");
+        Assert.Equal(0, pad.Body.position.y, 2);
         Play.Do("Joystick1Button6 5");
         Assert.Equal(p_CombatManager.e.Normal, pad.CombatState);
         Play.Do("Joystick1Axis9=1 5");
