@@ -186,8 +186,9 @@ public class UI_Visor : UI_Base
 
         CircleShaderParams.SetShaderWithParams(circleMat, parameters[parameters.Length - 1].parameters);
 
-        // Only the copy is destroyed, and the template stays for later markers.
+        // Only the copy and its material are destroyed; the template stays for later markers.
         Destroy(marker);
+        Destroy(circleMat);
     }
 
     /// <summary>

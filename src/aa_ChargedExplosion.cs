@@ -35,8 +35,8 @@ public class aa_ChargedExplosion : aa_Base
         float progress = 0;
 
         // Charging stops when the button is released, the owner runs out of tension, or the charge
-        // passes the maximum.
-        while (IsAbilityPressed && Owner.CurrentTension > 0 && explosionChargeTension <= Owner.MaxTension)
+        // reaches the maximum.
+        while (IsAbilityPressed && Owner.CurrentTension > 0 && explosionChargeTension < Owner.MaxTension)
         {
             explosionChargeTension = explosionChargeTension.AddWithLimit(tensionDrainPerSecond * Time.deltaTime, 0, Owner.MaxTension);
             Owner.CM.AddTension(-tensionDrainPerSecond * Time.deltaTime);

@@ -31,8 +31,12 @@ public class e_IABase : e_Base
 	}
 	protected virtual void FixedUpdate()
 	{
+		// Without a target nothing is in range, so nothing aims or fires.
 		if (Target == null)
+		{
+			IsDistant = true;
 			return;
+		}
 		IsDistant = !TestDistance;
 		IsTooClose = TestTooClose;
 	}

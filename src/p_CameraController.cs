@@ -20,6 +20,7 @@ public class p_CameraController : p_Base
 
     protected void RotationHandler()
     {
+        if (Master == null) return;
         // Input is scaled by deltaTime so look speed does not depend on frame rate.
         Vector2 rotInput = ((Vector2)Master.ViewInput) * Time.deltaTime;
 

@@ -97,7 +97,7 @@ public class p_CombatManager : p_Base
 
     void ShootHandler()
     {
-        if(Master.Shoot)
+        if(Master != null && Master.Shoot)
         {
             // Cadency is shots per second; with 4 the interval is 0.25s.
             if(Time.time > lastShootTime + (1 / (!IsDead ? c_Cadency : c_DeadCadency)))
@@ -136,6 +136,7 @@ public class p_CombatManager : p_Base
 
     void AbilityHandler()
     {
+        if(Master == null) return;
         if(Master.CastRightAbility && rightAbility != null)
         {
             if(rightAbility.TensionCost <= curTension)
@@ -148,7 +149,7 @@ public class p_CombatManager : p_Base
                 CastAbility(leftAbility);
         }
 
-        else if(Master.CastUltimate && ultimateAbility.TensionCost <= curTension)
+        else if(Master.CastUltimate && ultimateAbility != null && ultimateAbility.TensionCost <= curTension)
             CastAbility(ultimateAbility);
     }
 

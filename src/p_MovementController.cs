@@ -245,6 +245,7 @@ public class p_MovementController : p_Base
             R.velocity = R.velocity.SubtractMagnitude(a_AutoBrake * Utilities.Delta, Utilities.CalculMode.ThreeAxis);
         }
 
+        if (Master == null) return;
         if (Master.JumpHeld)
         {
             // Gliding only caps the fall speed. Rising, or falling slower than a_GlidingMaxSpeed,
@@ -257,6 +258,7 @@ public class p_MovementController : p_Base
 
     private void JumpAndDashHandler()
     {
+        if (Master == null) return;
         if (Master.Jump)
         {
             if (grounded)

@@ -180,6 +180,14 @@ public class JobTests
         Assert.InRange(radius, 3.5f, 5);
         Play.Do("60");
         Assert.Equal(50 - Utilities.Lerp(20, 80, (radius - 3) / 5), soldier.CurrentHealth, 1);
+
+        // Tension gained while charging is kept: the full charge explodes, the button still held.
+        Play.Combat.AddTension(100);
+        Play.Do("Q 60");
+        Play.Combat.AddTension(40);
+        Play.Do("Q 90");
+        Assert.Equal(8, Play.Get<float>(Play.Player.GetComponentInChildren<ExplosionAttackObject>(), "radius"), 2);
+        Assert.InRange(Play.Player.CurrentTension, 35, 45);
     }
 
     [Fact]
@@ -193,6 +201,16 @@ public class JobTests
         Play.Do("30");
         Assert.Single(Play.Player.GetComponentsInChildren<LaserAttackObject>());
         Assert.Null(Play.Player.GetComponentInChildren<ExplosionAttackObject>());
+
+        // Keys held past the ultimate's end cast nothing more, nor does their release.
+        Play.Do("200");
+        Play.Combat.AddTension(100);
+        Play.Do("Q E 100");
+        Play.Combat.AddTension(80);
+        Play.Do("Q E 140");
+        Play.Do("10");
+        Assert.Equal(p_CombatManager.e.Normal, Play.Player.CombatState);
+        Assert.Equal(100, Play.Player.CurrentTension, 1);
     }
 
     [Fact]
