@@ -39,7 +39,7 @@ public class p_Base : Base
     public Transform BulletSpawn => CM.BulletSpawn;
     public float CurrentTension => CM.CurrentTension;
     public float MaxTension => CM.MaxTension;
-    public p_CombatManager.e CombatState => CM.State;
+    public p_CombatManager.CombatStateType CombatState => CM.State;
     public aa_Base CurrentAbility => CM.CurrentAbility;
     public float DashLockDistance => CM.DashLockDistance;
     public bool EnemyLockable

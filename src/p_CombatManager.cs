@@ -4,7 +4,7 @@ using UnityEngine;
 
 public class p_CombatManager : p_Base
 {
-    public enum e : int { Normal, Shooting, Casting }
+    public enum CombatStateType { Normal, Shooting, Casting }
 
     [Header("Corn parameters")]
     [SerializeField] float c_Damages;
@@ -31,7 +31,7 @@ public class p_CombatManager : p_Base
     
     protected e_Being enemyUnderVisor;
     protected float curTension;
-    protected e curCombatState;
+    protected CombatStateType curCombatState;
     protected aa_Base curAbility;
 
     [Header("Misc")]
@@ -41,7 +41,7 @@ public class p_CombatManager : p_Base
     public Transform BulletSpawn => bulletSpawn;
     public float CurrentTension => curTension;
     public float MaxTension => t_Max;
-    public e State => curCombatState;
+    public CombatStateType State => curCombatState;
     public aa_Base CurrentAbility => curAbility;
     public float DashLockDistance => d_LockDistance;
 
@@ -55,14 +55,14 @@ public class p_CombatManager : p_Base
         {
             switch (curCombatState)
             {
-                case e.Normal:
+                case CombatStateType.Normal:
                     ShootHandler();
                     AbilityHandler();
 
                     AddTension(t_RegenPerSecond * Time.deltaTime);
                 break;
 
-                case e.Shooting:
+                case CombatStateType.Shooting:
                     AbilityHandler();
                     AddTension(t_RegenPerSecond * Time.deltaTime);
                 break;
@@ -125,7 +125,7 @@ public class p_CombatManager : p_Base
                 corn.GetComponent<prjc_Base>().SetStats(Being,c_Damages,c_KnockbackForce);
                 // Shooting holds the Shooting state for c_ShootDuration; each shot starts another
                 // return timer, so the first to finish sets Normal unless a cast has begun.
-                curCombatState = e.Shooting;
+                curCombatState = CombatStateType.Shooting;
 
                 StartCoroutine(ReturnToNormalState(c_ShootDuration));
                 SendMessage("OnPlayerShoot");
@@ -155,15 +155,15 @@ public class p_CombatManager : p_Base
 
     void OnAbilityCastComplete()
     {
-        curCombatState = p_CombatManager.e.Normal;
+        curCombatState = CombatStateType.Normal;
         curAbility = null;
     }
 
     IEnumerator ReturnToNormalState(float time)
     {
         yield return new WaitForSeconds(time);
-        if(curCombatState == p_CombatManager.e.Shooting)
-            curCombatState = p_CombatManager.e.Normal;
+        if(curCombatState == CombatStateType.Shooting)
+            curCombatState = CombatStateType.Normal;
     }
 
     void CastAbility(aa_Base ability)
@@ -172,7 +172,7 @@ public class p_CombatManager : p_Base
         AddTension(-ability.TensionCost);
 
         ability.CastAbility();
-        curCombatState = p_CombatManager.e.Casting;
+        curCombatState = CombatStateType.Casting;
         curAbility = ability;
     }
 

@@ -146,12 +146,12 @@ public class JobTests
     {
         e_Being soldier = Play.SoldierInRange();
         Play.Do("E 10");
-        Assert.Equal(p_CombatManager.e.Normal, Play.Player.CombatState);
+        Assert.Equal(p_CombatManager.CombatStateType.Normal, Play.Player.CombatState);
 
         Play.Do("1");
         Play.Combat.AddTension(100);
         Play.Do("E 10");
-        Assert.Equal(p_CombatManager.e.Casting, Play.Player.CombatState);
+        Assert.Equal(p_CombatManager.CombatStateType.Casting, Play.Player.CombatState);
         Assert.Equal(70, Play.Player.CurrentTension, 1);
         Play.Do("30");
         Assert.True(soldier.CurrentHealth < 40);
@@ -164,7 +164,7 @@ public class JobTests
         Assert.InRange(beam.color.a, 0.01f, 0.99f);
         Play.Do("30");
         Assert.Null(Play.Player.GetComponentInChildren<LaserAttackObject>());
-        Assert.Equal(p_CombatManager.e.Normal, Play.Player.CombatState);
+        Assert.Equal(p_CombatManager.CombatStateType.Normal, Play.Player.CombatState);
     }
 
     [Fact]
@@ -209,7 +209,7 @@ public class JobTests
         Play.Combat.AddTension(80);
         Play.Do("Q E 140");
         Play.Do("10");
-        Assert.Equal(p_CombatManager.e.Normal, Play.Player.CombatState);
+        Assert.Equal(p_CombatManager.CombatStateType.Normal, Play.Player.CombatState);
         Assert.Equal(100, Play.Player.CurrentTension, 1);
     }
 
@@ -443,18 +443,18 @@ public class JobTests
         Assert.True(pad.Body.position.z > 1);
         Assert.Equal(0, Play.Player.Body.position.z, 2);
         Play.Do("Joystick1Button6 2");
-        Assert.Equal(p_CombatManager.e.Shooting, pad.CombatState);
+        Assert.Equal(p_CombatManager.CombatStateType.Shooting, pad.CombatState);
         pad.CM.AddTension(100);
         Play.Do("30");
         Play.Do("Joystick1Button5 2");
-        Assert.Equal(p_CombatManager.e.Normal, pad.CombatState);
+        Assert.Equal(p_CombatManager.CombatStateType.Normal, pad.CombatState);
         Play.Do("1");
-        Assert.Equal(p_CombatManager.e.Casting, pad.CombatState);
+        Assert.Equal(p_CombatManager.CombatStateType.Casting, pad.CombatState);
         Play.Do("150");
         Play.Do("Joystick1Button4 5");
-        Assert.Equal(p_CombatManager.e.Normal, pad.CombatState);
+        Assert.Equal(p_CombatManager.CombatStateType.Normal, pad.CombatState);
         Play.Do("Joystick1Button4 5");
-        Assert.Equal(p_CombatManager.e.Casting, pad.CombatState);
+        Assert.Equal(p_CombatManager.CombatStateType.Casting, pad.CombatState);
     }
 
     [Fact]

@@ -98,13 +98,13 @@ public class RuleTests
     {
         e_Being soldier = Play.SoldierInRange();
         Play.Do("Mouse0 1");
-        Assert.Equal(p_CombatManager.e.Shooting, Play.Player.CombatState);
+        Assert.Equal(p_CombatManager.CombatStateType.Shooting, Play.Player.CombatState);
         Play.Do("10");
-        Assert.Equal(p_CombatManager.e.Normal, Play.Player.CombatState);
+        Assert.Equal(p_CombatManager.CombatStateType.Normal, Play.Player.CombatState);
 
         Play.Combat.AddTension(100);
         Play.Do("Mouse0 E 10");
-        Assert.Equal(p_CombatManager.e.Casting, Play.Player.CombatState);
+        Assert.Equal(p_CombatManager.CombatStateType.Casting, Play.Player.CombatState);
         Assert.Equal(70, Play.Player.CurrentTension, 1);
         Arena.Set((LivingBeing)soldier, "curHealth", 1f);
         float tension = Play.Player.CurrentTension;
@@ -123,9 +123,9 @@ public class RuleTests
         Play.Do("10");
         Assert.Equal(0, pad.Body.position.y, 2);
         Play.Do("Joystick1Button6 5");
-        Assert.Equal(p_CombatManager.e.Normal, pad.CombatState);
+        Assert.Equal(p_CombatManager.CombatStateType.Normal, pad.CombatState);
         Play.Do("Joystick1Axis9=1 5");
-        Assert.Equal(p_CombatManager.e.Shooting, pad.CombatState);
+        Assert.Equal(p_CombatManager.CombatStateType.Shooting, pad.CombatState);
         Play.Do("Joystick1Axis10=1 20");
         Play.Do("1");
         Assert.True(pad.R.velocity.y > 5);
