@@ -61,7 +61,7 @@ public class UI_Visor : UI_Base
     /// Minimum gap in seconds between two markers of the same kind. Calls closer together than this
     /// are dropped, not queued.
     /// </summary>
-    private const float MAX_TIME_BETWEEN_MARKERS = 0.1f;
+    private const float MIN_TIME_BETWEEN_MARKERS = 0.1f;
 
     protected override void Awake()
     {
@@ -134,7 +134,7 @@ public class UI_Visor : UI_Base
 
     public void PlayHitMarker()
     {
-        if(Time.time > lastHitMarker + MAX_TIME_BETWEEN_MARKERS)
+        if(Time.time > lastHitMarker + MIN_TIME_BETWEEN_MARKERS)
         {
             // Started by name, so this string must match the coroutine's method name.
             StartCoroutine("MarkerCoroutine", false);
@@ -144,7 +144,7 @@ public class UI_Visor : UI_Base
 
     public void PlayKillMarker()
     {
-        if (Time.time > lastKillMarker + MAX_TIME_BETWEEN_MARKERS)
+        if (Time.time > lastKillMarker + MIN_TIME_BETWEEN_MARKERS)
         {
             StartCoroutine("MarkerCoroutine", true);
             lastKillMarker = Time.time;
