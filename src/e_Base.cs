@@ -37,8 +37,7 @@ public class e_Base : Base
 		// is alive the dead target is kept.
 		if (Target != null && Target.IsDead && Time.time > lastChangeTargetTime + 1)
 		{
-			LivingBeing availableTarget = null;
-			availableTarget = Game_Manager.RandomAlivePlayer;
+			LivingBeing availableTarget = Game_Manager.RandomAlivePlayer;
 			// The timestamp is set even when no target is found, so the next try waits another
 			// second.
 			lastChangeTargetTime = Time.time;

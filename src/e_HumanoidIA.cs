@@ -57,6 +57,6 @@ public class e_HumanoidIA : e_GroundedIA
 	protected override bool TestGround()
 	{
 		// Ground is any collider in whatIsGround overlapping the feet sphere.
-		return Physics.OverlapSphere(FeetColl.transform.position, FeetColl.radius, (int)whatIsGround).Length > 0;
+		return Physics.OverlapSphere(FeetColl.transform.position, FeetColl.radius, whatIsGround).Length > 0;
 	}
 }

@@ -111,6 +111,6 @@ public class e_TankIA : e_GroundedIA
 		// each way, covering the hull's length.
 		Vector3 p0 = FeetColl.transform.position + Body.forward * FeetColl.height;
 		Vector3 p1 = FeetColl.transform.position - Body.forward * FeetColl.height;
-		return Physics.OverlapCapsule(p0, p1, FeetColl.radius, (int)whatIsGround).Length > 0;
+		return Physics.OverlapCapsule(p0, p1, FeetColl.radius, whatIsGround).Length > 0;
 	}
 }

@@ -8,7 +8,7 @@ public class e_VehicleBeing : e_Being
     protected virtual void Explode()
     {
         hasExploded = true;
-        GameObject explosion = Instantiate(explosionModel,LinkedBase.Body.position,Quaternion.identity,Game_Manager.FxHolder);
+        Instantiate(explosionModel,LinkedBase.Body.position,Quaternion.identity,Game_Manager.FxHolder);
     }
 
     protected override void Death(HitSource source)

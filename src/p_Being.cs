@@ -39,8 +39,7 @@ public class p_Being : LivingBeing
         }
         else
         {
-            p_Being[] bs = FindObjectsOfType<p_Being>();
-            foreach (p_Being being in bs)
+            foreach (p_Being being in FindObjectsOfType<p_Being>())
             {
                 if(!being.IsDead)
                     return;
@@ -56,9 +55,7 @@ public class p_Being : LivingBeing
 
     protected void OnCollectablePicked(CollectableBase collectable)
     {
-        CollectableBase.CollectableEffect effetType = collectable.EffectType;
-
-        switch (effetType)
+        switch (collectable.EffectType)
         {
             case CollectableBase.CollectableEffect.Life:
                 AddHealth(collectable.Value,new HitSource(HitSource.HitSourceType.Collectable,collectable,null));

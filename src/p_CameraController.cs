@@ -22,7 +22,7 @@ public class p_CameraController : p_Base
     {
         if (Master == null) return;
         // Input is scaled by deltaTime so look speed does not depend on frame rate.
-        Vector2 rotInput = ((Vector2)Master.ViewInput) * Time.deltaTime;
+        Vector2 rotInput = Master.ViewInput * Time.deltaTime;
 
         // Pitch is clamped to ±89 degrees so the view never flips over the poles; yaw wraps within
         // 0..360.
