@@ -12,7 +12,7 @@ public class e_GroundedIA : e_IABase
 	protected NavMeshPath path;
 
 	/// <summary>
-	/// Despite the name this is a period reciprocal: 1 / 0.5 gives one path update every 2 seconds.
+	/// Path updates per second: 0.5 gives one path update every 2 seconds.
 	/// </summary>
 	float navmeshUpdateCadency = 0.5f;
 	float lastUpdateTime = -Mathf.Infinity;

@@ -188,10 +188,10 @@ public class p_CombatManager : p_Base
 
     void OnKill(HitSource source)
     {
-        e_Being beingToKill;
+        e_Being killedBeing;
         // The assignment uses Unity's object truthiness, so a null hit being grants no tension.
-        if(beingToKill = (e_Being)source.hitBeing)
-            AddTension(beingToKill.TensionOnKilled * source.AbilityFactor);
+        if(killedBeing = (e_Being)source.hitBeing)
+            AddTension(killedBeing.TensionOnKilled * source.AbilityFactor);
     }
 
     void OnPlayerDash()

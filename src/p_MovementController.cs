@@ -302,9 +302,7 @@ public class p_MovementController : p_Base
             if (EnemyLockable)
             {
                 // Dash lock-on: the cooldown clock is set twice the dash duration into the future,
-                // so the DashUp check cannot pass again while the locked dash is still homing. The
-                // += on the line above is overwritten by the next assignment.
-                lastDashTime += d_Duration * 2;
+                // so the DashUp check cannot pass again while the locked dash is still homing.
                 enemyLocked = EnemyUnderVisor;
                 dashLocked = true;
                 lastDashTime = Time.time + d_Duration * 2;
@@ -395,17 +393,17 @@ public class p_MovementController : p_Base
         // Returns the fraction of the cost that stamina could not cover, and 0 when there is
         // enough. With 3 stamina and a cost of 5 the result is -(3-5)/5 = 0.4. A cost of 0 divides
         // by zero.
-        float StaminaPercentageUsed = - (currentStamina - amount)/amount;
+        float staminaExcessPercentage = - (currentStamina - amount)/amount;
 
-        if (StaminaPercentageUsed < 0)
+        if (staminaExcessPercentage < 0)
         {
-            StaminaPercentageUsed = 0;
+            staminaExcessPercentage = 0;
         }
 
         currentStamina = currentStamina.SubtractFloat(amount, 0);
         lastStaminaUseTime = Time.time;
 
-        return StaminaPercentageUsed;
+        return staminaExcessPercentage;
     }
     private void UpdateOldVars()
     {
